@@ -60,6 +60,24 @@ namespace BRALAZO
         }
     };
 
+    /// <summary>
+    /// Mirrors the native BLOB: a ULONG byte count, then the pointer to the bytes.
+    /// </summary>
+    public struct Blob
+    {
+        public uint cbSize;
+        public IntPtr pBlobData;
+    }
+
+    /// <summary>
+    /// Mirrors the native CAUL: a ULONG element count, then the pointer to the elements.
+    /// </summary>
+    public struct CountedArray
+    {
+        public uint cElems;
+        public IntPtr pElems;
+    }
+
     struct WaveFormatEx
     {
         public ushort wFormatTag;
