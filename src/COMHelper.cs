@@ -60,6 +60,8 @@ internal class COMHelper
 
     private static void GuardAppID(Guid appId)
     {
+        if (appId == Guid.Empty)
+            throw new ArgumentException("The AppID must be specified.", nameof(appId));
     }
 
     private static void GuardServiceName(string serviceName)
