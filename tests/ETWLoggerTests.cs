@@ -41,8 +41,9 @@ namespace BRALAZO.Tests
             ETWLogger.LOG_ERROR("device lost");
             ETWLogger.LOG_CRITICAL(new ArgumentException("bad"));
 
-            Assert.Contains("2 0x400 ErrorAndCriticalReachEtwAndEventLog: device lost", EtwLines());
-            Assert.Contains("1 0x400 ErrorAndCriticalReachEtwAndEventLog: [80070057]bad", EtwLines());
+            string[] etw = EtwLines();
+            Assert.Contains("2 0x400 ErrorAndCriticalReachEtwAndEventLog: device lost", etw);
+            Assert.Contains("1 0x400 ErrorAndCriticalReachEtwAndEventLog: [80070057]bad", etw);
             string log = EventLogText();
             Assert.Contains("[Main]: ErrorAndCriticalReachEtwAndEventLog: device lost", log);
             Assert.Contains("[Main]: ErrorAndCriticalReachEtwAndEventLog: [80070057]bad", log);
@@ -55,9 +56,10 @@ namespace BRALAZO.Tests
             ETWLogger.LOG_INFO("i-only");
             ETWLogger.LOG_DEBUG("d-only");
 
-            Assert.Contains("3 0x400 LowerLevelsReachEtwOnly: w-only", EtwLines());
-            Assert.Contains("4 0x400 LowerLevelsReachEtwOnly: i-only", EtwLines());
-            Assert.Contains("5 0x400 LowerLevelsReachEtwOnly: d-only", EtwLines());
+            string[] etw = EtwLines();
+            Assert.Contains("3 0x400 LowerLevelsReachEtwOnly: w-only", etw);
+            Assert.Contains("4 0x400 LowerLevelsReachEtwOnly: i-only", etw);
+            Assert.Contains("5 0x400 LowerLevelsReachEtwOnly: d-only", etw);
             Assert.DoesNotContain("-only", EventLogText());
         }
 
