@@ -8,7 +8,6 @@
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
-#include <string.h>
 
 uint32_t EventRegister(const void *providerId, void *enableCallback, void *callbackContext,
                        int64_t *registrationHandle)
