@@ -57,6 +57,7 @@ namespace BRALAZO.Tests
         public void EndpointMappingNamesListedFormFactorsOnly()
         {
             Assert.Equal("headphone_port", DBMappings.EndpointMapping[3]);
+            Assert.Equal("hdmi", DBMappings.EndpointMapping[9]);
             Assert.Throws<KeyNotFoundException>(() => DBMappings.EndpointMapping[2]);
         }
 

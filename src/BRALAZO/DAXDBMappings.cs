@@ -34,7 +34,7 @@ namespace BRALAZO
             {1, "internal_speaker" },
             {3, "headphone_port" },
             {10, "other" },
-            {11, "hdmi" },
+            {9, "hdmi" },
         };
 
     }
