@@ -9,6 +9,7 @@ namespace BRALAZO
     /// COM calls these members by vtable slot after the IUnknown methods, so their order must stay
     /// as declared; reordering or inserting a member shifts every later call.
     /// </summary>
+    [ComImport]
     [Guid("BBF8E066-AAAA-49BE-9A4D-FD2A858EA27F")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ISpatialAudioClient
@@ -18,19 +19,19 @@ namespace BRALAZO
         /// themselves.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetStaticObjectPosition([In] int emtype, [Out] int x, [Out] int y, [Out] int z);
+        int GetStaticObjectPosition([In] int emtype, [Out] out float x, [Out] out float y, [Out] out float z);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetNativeStaticObjectTypeMask([Out] int emtype);
+        int GetNativeStaticObjectTypeMask([Out] out int emtype);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetMaxDynamicObjectCount([Out] uint value);
+        int GetMaxDynamicObjectCount([Out] out uint value);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetSupportedAudioObjectFormatEnumerator([Out] IntPtr comInterfaceEnumerator);
+        int GetSupportedAudioObjectFormatEnumerator([Out] out IntPtr comInterfaceEnumerator);
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetMaxFrameCount([In] IntPtr objectFormat, [Out] uint frameCountPerBuffer);
+        int GetMaxFrameCount([In] IntPtr objectFormat, [Out] out uint frameCountPerBuffer);
 
         /// <summary>
         /// Without PreserveSig, a failing HRESULT throws COMException.
@@ -43,7 +44,7 @@ namespace BRALAZO
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int ActivateSpatialAudioStream(
             [In] IntPtr activationParams,
-            [In][MarshalAs(UnmanagedType.LPStruct)] ref Guid riid,
-            [Out] IntPtr stream);
+            [In] ref Guid riid,
+            [Out] out IntPtr stream);
     }
 }
