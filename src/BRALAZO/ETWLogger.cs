@@ -291,10 +291,8 @@ namespace BRALAZO
                         // out.
                         string combinedMsg = string.Format("[{0}]: {1}", m_logModuleMapping[keyword], sendMessage);
 
-                        // Critical and error entries are both written with the Information entry
-                        // type. Severity shows only through the traceLevel filter above, not in
-                        // the event log entry type.
-                        m_windowsEventLogger.WriteEntry(combinedMsg, EventLogEntryType.Information);
+                        // Critical and error entries are both written with the Error entry type.
+                        m_windowsEventLogger.WriteEntry(combinedMsg, EventLogEntryType.Error);
                     }
                 }
             }
