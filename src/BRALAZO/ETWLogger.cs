@@ -15,9 +15,9 @@ namespace BRALAZO
     class ETWLogger
     {
         /// <summary>
-        /// Registery handler assigned by calling EventRegister function.
+        /// Registration handle assigned by calling EventRegister function.
         /// </summary>
-        private long eh;
+        private long m_registrationHandle;
 
         /// <summary>
         /// ETW trace levels, refer to MSDN website: http://msdn.microsoft.com/en-us/library/dn313900.aspx
@@ -99,7 +99,7 @@ namespace BRALAZO
         ETWLogger()
         {
             // Register to the list of ETW event providers.
-            EventRegister(ref API_DLL_PROVIDER_GUID, IntPtr.Zero, IntPtr.Zero, ref eh);
+            EventRegister(ref API_DLL_PROVIDER_GUID, IntPtr.Zero, IntPtr.Zero, ref m_registrationHandle);
 
             // Delete first if it exist and recreate
             if (EventLog.SourceExists(EVENT_SOURCE_NAME))
@@ -125,9 +125,9 @@ namespace BRALAZO
         {
             // The handle is released only when registration produced one. A zero handle means
             // there is nothing to unregister.
-            if (eh != 0)
+            if (m_registrationHandle != 0)
             {
-                EventUnregister(eh);
+                EventUnregister(m_registrationHandle);
             }
 
             // The finalizer also removes the event source, so the registration exists only while
@@ -265,10 +265,10 @@ namespace BRALAZO
         /// <param name="message">Trace message want to be logged.</param>
         void WriteLog(byte traceLevel, UInt64 keyword, string prefix, string message)
         {
-            // eh is left at 0 when EventRegister does not fill the handle. In that case nothing is
-            // written, not even to the Windows event log, because that write is nested inside this
-            // check.
-            if (eh != 0)
+            // m_registrationHandle is left at 0 when EventRegister does not fill the handle. In
+            // that case nothing is written, not even to the Windows event log, because that write
+            // is nested inside this check.
+            if (m_registrationHandle != 0)
             {
                 // The caller's member name is prefixed, e.g. prefix "Open" and message "failed"
                 // give "Open: failed". The Windows event log entry then wraps this as "[Main]:
@@ -276,7 +276,7 @@ namespace BRALAZO
                 string sendMessage = string.Format("{0}: {1}", prefix, message);
 
                 // Write ETW trace log.
-                EventWriteString(eh, traceLevel, keyword, sendMessage);
+                EventWriteString(m_registrationHandle, traceLevel, keyword, sendMessage);
 
                 // Write windows event log
                 if (m_windowsEventLogger != null)
