@@ -27,10 +27,10 @@ namespace BRALAZO
         {
             // Type hash code is the cache key, so both dictionaries share the same key for one
             // enum type.
-            int ehc = emType.GetHashCode();
+            int typeKey = emType.GetHashCode();
 
             // 避免重覆加入
-            if (!_Str2EmDict.ContainsKey(ehc))
+            if (!_Str2EmDict.ContainsKey(typeKey))
             {
                 var str2EmDict = new Dictionary<string, Enum>() ;
                 var em2StrDict = new Dictionary<Enum, string>();
@@ -48,11 +48,11 @@ namespace BRALAZO
 
                 // Both maps are stored together, so a key present in _Str2EmDict is always present
                 // in _Em2StrDict.
-                _Str2EmDict[ehc] = str2EmDict;
-                _Em2StrDict[ehc] = em2StrDict;
+                _Str2EmDict[typeKey] = str2EmDict;
+                _Em2StrDict[typeKey] = em2StrDict;
             }
 
-            return ehc;
+            return typeKey;
         }
 
         /// <summary>
@@ -63,11 +63,11 @@ namespace BRALAZO
         public static string ToStrEx(this Enum em)
         {
             // 确认是否存在 enumEx
-            int ex = AddEnumType(em.GetType());
+            int typeKey = AddEnumType(em.GetType());
 
             // Throws KeyNotFoundException for a value with no named member, such as a combined
             // flag value.
-            return _Em2StrDict[ex][em];
+            return _Em2StrDict[typeKey][em];
         }
 
         /// <summary>
@@ -87,11 +87,11 @@ namespace BRALAZO
         /// <returns></returns>
         public static Enum ToEnumEx(this string str, Type emType)
         { 
-            int ex = AddEnumType(emType);
+            int typeKey = AddEnumType(emType);
 
             // Lookup is case-sensitive and exact; an unknown or differently cased name throws
             // KeyNotFoundException.
-            return _Str2EmDict[ex][str];
+            return _Str2EmDict[typeKey][str];
         }// ToEnumEx
     } // c.s
 }
