@@ -20,7 +20,7 @@ namespace BRALAZO
         [FieldOffset(6)] short wReserved3;
 
         [FieldOffset(8)]
-        IntPtr retValue;
+        IntPtr pwszValue;
         [FieldOffset(8)]
         public uint ulValue;
         [FieldOffset(8)]
@@ -48,7 +48,7 @@ namespace BRALAZO
                     case VarEnum.VT_LPWSTR:
                         // Reads a null-terminated UTF-16 string from the pointer stored in the
                         // union.
-                        return Marshal.PtrToStringUni(retValue);
+                        return Marshal.PtrToStringUni(pwszValue);
 
                     case VarEnum.VT_BLOB:
                         return blob;
